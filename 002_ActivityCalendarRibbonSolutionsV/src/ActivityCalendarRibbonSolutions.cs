@@ -1,21 +1,16 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 using ActivityCalendarRibbonSolutions.Model;
 using System.Collections.ObjectModel;
-using LANTEBEX.CRM.Service;
+using LANTEBEX.RibbonEditor.CRMService;
 using LANTEBEX.CRM;
 using System.ServiceModel;
 using LANTEBEX.RibbonEditor;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Controls.Primitives;
-using System.Windows.Browser;
 using System.ComponentModel;
 using System.Windows.Controls;
 
