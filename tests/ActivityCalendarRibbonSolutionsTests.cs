@@ -110,6 +110,7 @@ namespace Tests
         public void Add_ImportsButtonsOfCheckedAndListedEntitiesAndStoresTheirSettings()
         {
             Settings("lead", false, false, true);
+            Settings("pricelevel", true, false, false);
             Open();
             foreach (ComboBoxItemsModel item in page.ComboboxItems.Where(i => i.Key != "systemuser"))
                 item.IsChecked = true;
@@ -129,7 +130,7 @@ namespace Tests
                 Entity settings = SettingsOf(entity);
                 Assert.Equal(new object[] { true, true, false }, new[] { settings["mtcac_form"], settings["mtcac_homepage"], settings["mtcac_subgrid"] });
             }
-            Assert.Equal(3, server.Records("mtcac_activitycalendarsettings").Length);
+            Assert.Equal(4, server.Records("mtcac_activitycalendarsettings").Length);
             Assert.True(page.ShowlicenceIndicator);
         }
 
@@ -179,6 +180,7 @@ namespace Tests
         {
             Settings("contact", false, true, false);
             Settings("lead", true, false, false);
+            Settings("pricelevel", true, false, false);
             Open();
             Select("lead");
             Locations(false, false, true);
@@ -222,10 +224,11 @@ namespace Tests
         }
 
         [Fact]
-        public void Remove_TakesTheSelectedButtonOutAndActsOnItsRecordAsTheCheckBoxesSay()
+        public void Remove_TakesTheSelectedButtonOutAndDeletesItsRecord()
         {
             Settings("contact", false, true, false);
             Settings("lead", true, false, false);
+            Settings("pricelevel", true, false, false);
             Open();
             Select("lead");
             page.SolutionDownloadCheckBox = true;
@@ -233,13 +236,6 @@ namespace Tests
             Run(() => page.Remove(null));
 
             Assert.Equal(new[] { "Contact" }, Buttons().Select(g => g.Key));
-            Assert.Equal(true, SettingsOf("lead")["mtcac_form"]);
-
-            Run(() => page.RetrieveEntites());
-            Select("lead");
-            Locations(false, false, false);
-            Run(() => page.Remove(null));
-
             Assert.Null(SettingsOf("lead"));
         }
 
@@ -250,7 +246,6 @@ namespace Tests
             Guid previous = server.Add("solution", ("uniquename", Solution));
             Open();
             Select("lead");
-            Locations(false, false, false);
 
             Run(() => page.Remove(null));
 
@@ -274,6 +269,20 @@ namespace Tests
             Assert.Equal(new[] { "contact: primarycontactid N:1 ticked, parentcustomerid 1:N", "account: parentaccountid 1:N", "lead: parentaccountid 1:N ticked" },
                 page.RelationsColl.Select(r => r.Entityname + ": " + string.Join(", ", r.AttributesColl.Select(a => a.Attribute + (a.IsOnetoMany ? " 1:N" : " N:1") + (a.Ischecked ? " ticked" : "")))));
             Assert.True(page.IsRelationVisiable);
+        }
+
+        [Fact]
+        public void Relations_WithNoneToOfferedEntities_ClearsTheBusyIndicator()
+        {
+            Settings("equipment", true, false, false);
+            Open();
+            Select("equipment");
+
+            Run(() => page.GetRelationsCommand.Execute(null));
+
+            Assert.Empty(page.RelationsColl);
+            Assert.False(page.ShowBusyIndicator);
+            Assert.True(page.ShowDataSettingCompletedIndicatort);
         }
 
         [Fact]

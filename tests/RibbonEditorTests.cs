@@ -68,6 +68,27 @@ namespace Tests
         }
 
         [Fact]
+        public void Import_PutsAFurtherRibbonOfAnEarlierEntityIntoThatEntity()
+        {
+            using var server = new CrmServerHost();
+            EntityRibbon again = Ribbon("account", "account");
+            again.EnableRule = new List<XElement> { XElement.Parse(@"<EnableRule Id=""SecondRule"" />") };
+            ExecuteCompletedEventArgs arrays = null;
+
+            ExecuteCompletedEventArgs list = Import(server, "CalendarSolution", new List<EntityRibbon> { Ribbon("account", "account"), Ribbon("contact", "contact"), again });
+            AsyncContext.Run(() => new RibbonEditor().Import("SGRibbonSolution", new[] { "account", "contact", "account" }, new[] { "account", "contact", "account" },
+                new[] { XElement.Parse(@"<CustomAction Id=""ProjectTemplateExport"" Location=""Mscrm.HomepageGrid.{0}"" />") }, new XElement[0], new XElement[0], null,
+                new[] { false, false, true }, new[] { false, false, false }, (sender, e) => arrays = e, server.Url));
+
+            XDocument customizations = CrmServerHost.Part((byte[])list.Result["SolutionZip"], "customizations.xml");
+            Assert.Equal(new[] { "SecondRule", "CalendarRule" }, RibbonDiffXml(customizations, "account").Descendants("EnableRule").Select(e => e.Attribute("Id").Value));
+            Assert.Equal(new[] { "CalendarRule" }, RibbonDiffXml(customizations, "contact").Descendants("EnableRule").Select(e => e.Attribute("Id").Value));
+            customizations = CrmServerHost.Part((byte[])arrays.Result["SolutionZip"], "customizations.xml");
+            Assert.Single(RibbonDiffXml(customizations, "account").Element("CustomActions").Elements());
+            Assert.Empty(RibbonDiffXml(customizations, "contact").Element("CustomActions").Elements());
+        }
+
+        [Fact]
         public void ImportArrays_TakesElementsByFixedIdsAndReplacesSGRibbonSolutionWhenAnEntityHasNoGrid()
         {
             using var server = new CrmServerHost();
@@ -104,6 +125,22 @@ namespace Tests
             Assert.IsNotType<RetrieveMultipleCompletedEventArgs>(deleted);
             Assert.Empty(server.Records("solution"));
             Assert.Empty(Assert.IsType<RetrieveMultipleCompletedEventArgs>(notFound).Result.Entities);
+        }
+
+        [Fact]
+        public void Import_AndDeleteLookup_HandAFailedLookupToTheCallback()
+        {
+            Uri stopped;
+            using (var server = new CrmServerHost())
+                stopped = server.Url;
+            ExecuteCompletedEventArgs imported = null;
+            AsyncCompletedEventArgs deleted = null;
+
+            AsyncContext.Run(() => new RibbonEditor().Import("CalendarSolution", new List<EntityRibbon> { Ribbon("account", "account") }, (sender, e) => imported = e, stopped));
+            AsyncContext.Run(() => new RibbonEditor().getExistingSolutionToDelete("CalendarSolution", new List<EntityRibbon>(), (sender, e) => deleted = e, stopped));
+
+            Assert.NotNull(imported.Error);
+            Assert.NotNull(deleted.Error);
         }
 
         [Fact]

@@ -251,6 +251,12 @@ namespace LANTEBEX.RibbonEditor
             // The handler detaches itself so that a later lookup on this client does not fire it
             // again.
             service.RetrieveMultipleCompleted -= new EventHandler<RetrieveMultipleCompletedEventArgs>(service_RetrieveMultipleCompleted);
+            if (e.Error != null)
+            {
+                // A failed lookup ends the chain here and reaches the caller as a failed import.
+                resptoreturn(sender, new ExecuteCompletedEventArgs(null, e.Error, e.UserState));
+                return;
+            }
             var cobj = false;
             if (e.Result.Entities.Count != 0)
             {
@@ -362,11 +368,10 @@ namespace LANTEBEX.RibbonEditor
                         var ent = entity.Descendants("Entity").FirstOrDefault(obj => obj.Element("Name").Value.ToLower() == entityRibbon.EntityName);
                         if (ent == null)
                         {
-                            entity.AddFirst(XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityRibbon.EntityName)));
+                            entity.AddFirst(ent = XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityRibbon.EntityName)));
                         }
-                        // This is the first RibbonDiffXml in document order. A newly added Entity
-                        // sits at the front, so it receives its own ribbon parts.
-                        var rdxml = entity.Descendants("RibbonDiffXml").FirstOrDefault();
+                        // The matched or newly added Entity receives the ribbon parts.
+                        var rdxml = ent.Descendants("RibbonDiffXml").FirstOrDefault();
 
                         if ((entityRibbon.EnableRule != null && entityRibbon.EnableRule.Count() > 0) || (entityRibbon.DisplayRule != null && entityRibbon.DisplayRule.Count() > 0))
                         {
@@ -546,9 +551,9 @@ namespace LANTEBEX.RibbonEditor
                         var ent = entity.Descendants("Entity").FirstOrDefault(obj => obj.Element("Name").Value.ToLower() == entityname);
                         if (ent == null)
                         {
-                            entity.AddFirst(XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityname)));
+                            entity.AddFirst(ent = XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityname)));
                         }
-                        var rdxml = entity.Descendants("RibbonDiffXml").FirstOrDefault();
+                        var rdxml = ent.Descendants("RibbonDiffXml").FirstOrDefault();
                         if ((EnableRule != null && EnableRule.Length > 0) || (DisplayRule != null && DisplayRule.Length > 0))
                         {
                             var rd = rdxml.Element("RuleDefinitions");
@@ -779,9 +784,9 @@ namespace LANTEBEX.RibbonEditor
         /// <param name="e">event argument</param>
         private void service_RetrieveSolutionForDeleteCompleted(object sender, RetrieveMultipleCompletedEventArgs e)
         {
-            service.RetrieveMultipleCompleted -= new EventHandler<RetrieveMultipleCompletedEventArgs>(service_RetrieveMultipleCompleted);
+            service.RetrieveMultipleCompleted -= new EventHandler<RetrieveMultipleCompletedEventArgs>(service_RetrieveSolutionForDeleteCompleted);
             var cobj = false;
-            if (e.Result.Entities.Count != 0)
+            if (e.Error == null && e.Result.Entities.Count != 0)
             {
                 var cid = e.Result.Entities[0].Id;
                 cobj = false;
@@ -797,7 +802,7 @@ namespace LANTEBEX.RibbonEditor
             }
             else
             {
-                // Nothing matched, so the caller gets the lookup's
+                // Nothing matched, or the lookup failed (e.Error), so the caller gets the lookup's
                 // RetrieveMultipleCompletedEventArgs instead of delete arguments. The type of e
                 // tells the two cases apart.
                 responseDelete(sender, e);

@@ -868,7 +868,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                         {
                             foreach (EntityMetadata eachEntity in Entities)
                             {
-                                if (ListboxCollection[i].Key.ToString() == eachEntity.LogicalName.ToString())
+                                if (ListboxCollection[i].Key == eachEntity.LogicalName.ToString())
                                 {
                                     bool ischkForm = false;
                                     bool ischkHome = false;
@@ -1081,7 +1081,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
             }
             else
             {
-                MessageBox.Show("Cancelled the request:" + e.Error.Message.ToString());
+                MessageBox.Show("Cancelled the request");
             }
 
         }
@@ -1125,6 +1125,8 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
             {
                 ShowDataSettingCompletedIndicatort = false;
                 ShowBusyIndicator = true;
+                // No location stays ticked, so ReteieveResponceReturn deletes the settings record.
+                ButtonCreationForm = ButtonCreationHome = ButtonCreationSubGrid = false;
                 List<EntityRibbon> removeRibbonCollections = new List<EntityRibbon>();
 
                 // Removing the last listed entity sends a single ribbon entry with no names and no
@@ -1239,11 +1241,11 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                         {
                             // Entities are compared by Key, the logical name matched against
                             // metadata when the list was loaded.
-                            if (ListboxCollection[i].Key.ToString() != ListboxSelected.Key.ToString())
+                            if (ListboxCollection[i].Key != ListboxSelected.Key.ToString())
                             {
                                 foreach (EntityMetadata eachEntity in Entities)
                                 {
-                                    if (ListboxCollection[i].Key.ToString() == eachEntity.LogicalName.ToString())
+                                    if (ListboxCollection[i].Key == eachEntity.LogicalName.ToString())
                                     {
 
 
@@ -1476,7 +1478,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
             }
             else
             {
-                MessageBox.Show("Cancelled the Importing" + e.UserState.ToString());
+                MessageBox.Show("Cancelled the Importing" + e.UserState);
             }
         }
 
@@ -1624,7 +1626,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     bool chkForm = false;
                     foreach (EntityMetadata eachEntity in Entities)
                     {
-                        if (ListboxCollection[i].Key.ToString() == eachEntity.LogicalName.ToString())
+                        if (ListboxCollection[i].Key == eachEntity.LogicalName.ToString())
                         {
                             bool ischkForm = false;
                             bool ischkHome = false;
@@ -1640,7 +1642,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                         // checkboxes. Every other entity keeps the locations
                                         // stored in its settings record, so the rebuilt solution
                                         // still holds all of them.
-                                        if (ActivityCalendarSettingsRecordColl[j].Name == ListboxSelected.Key.ToString())
+                                        if (ActivityCalendarSettingsRecordColl[j].Name == ListboxSelected.Key)
                                         {
                                             ischkForm = ButtonCreationForm;
                                             ischkHome = ButtonCreationHome;
@@ -1919,9 +1921,11 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     // from it.
                     Context.RetrieveEntityMetadata(ListboxSelected.Key.ToString(), new RequestCompleted(ReqCompleted));
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    ShowBusyIndicator = false;
+                    ShowDataSettingCompletedIndicatort = true;
+                    MessageBox.Show("Error : \n" + ex.Message);
                 }
             }
         }
@@ -2111,8 +2115,8 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
            
             
             
-            // The busy indicator is cleared only when at least one relation was found.
-            if (RelationsColl != null && RelationsColl.Count > 0)
+            // The busy indicator is cleared also when no relation was found.
+            if (RelationsColl != null)
             {
                 ShowBusyIndicator = false;
                 ShowDataSettingCompletedIndicatort = true;
