@@ -28,19 +28,19 @@ namespace LANTEBEX.RibbonEditor
         private OrganizationServiceClient service;
         private RequestCompletedDel response;
         private RequestCompletedDelete responseDelete;
-        private string solname = "";
-        private string[] ename, lname;
-        private XElement[] cusacti, comndefi, enarle, disrle;
+        private string solutionName = "";
+        private string[] entityNames, logicalNames;
+        private XElement[] customActionElements, commandDefinitionElements, enableRuleElements, displayRuleElements;
         /// <summary>
         /// using if mixed enability and display rules defined for main page/grid and sub grid/page, mutiple entiity using at a time.
         /// </summary>
-        private bool[] maigri, subgri;
+        private bool[] mainGrids, subGrids;
         /// <summary>
         /// This holds the callback handed to Import. Response itself is only set once ImportSol
         /// starts.
         /// </summary>
-        private RequestCompletedDel resptoreturn;
-        private Uri servurl;
+        private RequestCompletedDel responseToReturn;
+        private Uri serverUrl;
 
         /// <summary>
         /// Property for returning response to main pages for multiple entity. using import function.
@@ -98,31 +98,31 @@ namespace LANTEBEX.RibbonEditor
             RequestCompletedDel res,
             Uri serverurl)
         {
-            solname = SolutionName;
-            this.ename = Entityname;
-            this.lname = LogicalName;
-            this.cusacti = CustomAction;
-            this.comndefi = CommandDefinition;
-            this.enarle = EnableRule;
-            this.disrle = DisplayRule;
-            this.maigri = Maingrid;
-            this.subgri = Subgrid;
-            resptoreturn = res;
-            this.servurl = serverurl;
+            solutionName = SolutionName;
+            this.entityNames = Entityname;
+            this.logicalNames = LogicalName;
+            this.customActionElements = CustomAction;
+            this.commandDefinitionElements = CommandDefinition;
+            this.enableRuleElements = EnableRule;
+            this.displayRuleElements = DisplayRule;
+            this.mainGrids = Maingrid;
+            this.subGrids = Subgrid;
+            responseToReturn = res;
+            this.serverUrl = serverurl;
 
             Uri theuri = new Uri(serverurl + @"/XRMServices/2011/Organization.svc/web");
             BasicHttpBinding binding = new BasicHttpBinding(theuri.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
-            // 2147483647 is int.MaxValue. Both size limits are raised together because a buffered
-            // BasicHttpBinding needs MaxBufferSize equal to MaxReceivedMessageSize. The timeouts
-            // below let a single call run for up to ten minutes.
-            binding.MaxReceivedMessageSize = 2147483647;
+            // Both size limits are raised together because a buffered BasicHttpBinding needs
+            // MaxBufferSize equal to MaxReceivedMessageSize. The timeouts below let a single call
+            // run for up to ten minutes.
+            binding.MaxReceivedMessageSize = int.MaxValue;
             binding.MaxBufferSize = int.MaxValue;
             binding.SendTimeout = TimeSpan.FromMinutes(10);
             binding.CloseTimeout = TimeSpan.FromMinutes(10);
             binding.OpenTimeout = TimeSpan.FromMinutes(10);
             binding.ReceiveTimeout = TimeSpan.FromMinutes(10);
             Service = new OrganizationServiceClient(binding, new EndpointAddress(theuri));
-            var cobj = false;
+            var lookupExisting = false;
             // Entityname, LogicalName, Maingrid and Subgrid are parallel arrays read by the same
             // index, so Subgrid must be at least as long as Maingrid. The lookup-and-delete pass
             // runs only when some entry has both flags false; otherwise the package is built at
@@ -131,10 +131,10 @@ namespace LANTEBEX.RibbonEditor
             {
                 if (Maingrid[i] == false && Subgrid[i] == false)
                 {
-                    cobj = true;
+                    lookupExisting = true;
                 }
             }
-            if (cobj)
+            if (lookupExisting)
             {
                 getexistingsolution();
             }
@@ -152,25 +152,23 @@ namespace LANTEBEX.RibbonEditor
         /// <param name="EntityRibbons"></param>
         public void Import(string SolutionName, List<EntityRibbon> EntityRibbons, RequestCompletedDel res, Uri serverurl)
         {
-            solname = SolutionName;
+            solutionName = SolutionName;
 
-            resptoreturn = res;
-            this.servurl = serverurl;
+            responseToReturn = res;
+            this.serverUrl = serverurl;
 
             Uri theuri = new Uri(serverurl + @"/XRMServices/2011/Organization.svc/web");
             BasicHttpBinding binding = new BasicHttpBinding(theuri.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
-            binding.MaxReceivedMessageSize = 2147483647;
+            binding.MaxReceivedMessageSize = int.MaxValue;
             binding.MaxBufferSize = int.MaxValue;
             binding.SendTimeout = TimeSpan.FromMinutes(10);
             binding.CloseTimeout = TimeSpan.FromMinutes(10);
             binding.OpenTimeout = TimeSpan.FromMinutes(10);
             binding.ReceiveTimeout = TimeSpan.FromMinutes(10);
             Service = new OrganizationServiceClient(binding, new EndpointAddress(theuri));
-            var cobj = false;
             // The lookup-and-delete pass runs when at least one ribbon targets the main grid or a
             // subgrid. If none does, the package is imported directly.
-            cobj = EntityRibbons.Where<EntityRibbon>(er => er.Maingrid == true || er.Subgrid == true).Count() > 0;
-            if (cobj)
+            if (EntityRibbons.Where<EntityRibbon>(er => er.Maingrid == true || er.Subgrid == true).Count() > 0)
             {
                 getexistingsolution(EntityRibbons);
             }
@@ -183,8 +181,9 @@ namespace LANTEBEX.RibbonEditor
         #region Get Existing solution to delete
 
         /// <summary>
-        /// This matches the fixed unique name below, not solname. No user state is passed, so the
-        /// completion handlers continue with the array overload and the fields stored by Import.
+        /// This matches the fixed unique name below, not solutionName. No user state is passed, so
+        /// the completion handlers continue with the array overload and the fields stored by
+        /// Import.
         /// </summary>
         public void getexistingsolution()
         {
@@ -230,7 +229,7 @@ namespace LANTEBEX.RibbonEditor
                                 Operator = ConditionOperator.Equal,
                                 Values = new ObservableCollection<object>
                                     {
-                                        solname
+                                        solutionName
                                     }
                             }
                         }
@@ -254,20 +253,10 @@ namespace LANTEBEX.RibbonEditor
             if (e.Error != null)
             {
                 // A failed lookup ends the chain here and reaches the caller as a failed import.
-                resptoreturn(sender, new ExecuteCompletedEventArgs(null, e.Error, e.UserState));
+                responseToReturn(sender, new ExecuteCompletedEventArgs(null, e.Error, e.UserState));
                 return;
             }
-            var cobj = false;
             if (e.Result.Entities.Count != 0)
-            {
-                var cid = e.Result.Entities[0].Id;
-                cobj = false;
-            }
-            else
-            {
-                cobj = true;
-            }
-            if (!cobj)
             {
                 service.DeleteAsync("solution", e.Result.Entities[0].Id, e.UserState);
                 service.DeleteCompleted += new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(service_DeleteCompleted);
@@ -279,11 +268,11 @@ namespace LANTEBEX.RibbonEditor
                 // chain without calling Response.
                 if (e.UserState == null)
                 {
-                    ImportSol(solname, ename, lname, cusacti, comndefi, enarle, disrle, maigri, subgri, resptoreturn, servurl);
+                    ImportSol(solutionName, entityNames, logicalNames, customActionElements, commandDefinitionElements, enableRuleElements, displayRuleElements, mainGrids, subGrids, responseToReturn, serverUrl);
                 }
                 else if (e.UserState != null && e.UserState.GetType() == typeof(List<EntityRibbon>))
                 {
-                    ImportSol(solname, (List<EntityRibbon>)e.UserState, resptoreturn, servurl);
+                    ImportSol(solutionName, (List<EntityRibbon>)e.UserState, responseToReturn, serverUrl);
                 }
             }
         }
@@ -296,11 +285,11 @@ namespace LANTEBEX.RibbonEditor
             service.DeleteCompleted -= new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(service_DeleteCompleted);
             if (e.UserState == null)
             {
-                ImportSol(solname, ename, lname, cusacti, comndefi, enarle, disrle, maigri, subgri, resptoreturn, servurl);
+                ImportSol(solutionName, entityNames, logicalNames, customActionElements, commandDefinitionElements, enableRuleElements, displayRuleElements, mainGrids, subGrids, responseToReturn, serverUrl);
             }
             else if (e.UserState != null && e.UserState.GetType() == typeof(List<EntityRibbon>))
             {
-                ImportSol(solname, (List<EntityRibbon>)e.UserState, resptoreturn, servurl);
+                ImportSol(solutionName, (List<EntityRibbon>)e.UserState, responseToReturn, serverUrl);
             }
         }
         #endregion
@@ -322,112 +311,105 @@ namespace LANTEBEX.RibbonEditor
                 XDocument solution = XDocument.Load("LANTEBEX.RibbonEditor;component/Resources/solution.xml");
                 XDocument contentType = XDocument.Load("LANTEBEX.RibbonEditor;component/Resources/[Content_Types].xml");
                 XDocument customizations = XDocument.Load("LANTEBEX.RibbonEditor;component/Resources/customizations.xml");
-                XElement solmanifset = solution.Descendants("SolutionManifest").FirstOrDefault();
-                var cd = solmanifset.Element("LocalizedName");
-                if (cd == null)
+                XElement solutionManifest = solution.Descendants("SolutionManifest").FirstOrDefault();
+                var localizedName = solutionManifest.Element("LocalizedName");
+                if (localizedName == null)
                 {
                     // SolutionName is pasted into raw XML text, so a quote, '<' or '&' in it makes
                     // Parse throw. After both inserts the manifest starts with UniqueName, then
                     // LocalizedNames.
-                    solmanifset.AddFirst(XElement.Parse(string.Format(@"<LocalizedNames><LocalizedName description=""{0}"" languagecode=""1033"" /></LocalizedNames>", SolutionName)));
+                    solutionManifest.AddFirst(XElement.Parse(string.Format(@"<LocalizedNames><LocalizedName description=""{0}"" languagecode=""1033"" /></LocalizedNames>", SolutionName)));
                 }
                 // When the template already has a UniqueName, SolutionName is not written, and the
                 // package keeps the template's unique name.
-                var uname = solmanifset.Element("UniqueName");
-                if (uname == null)
+                var uniqueName = solutionManifest.Element("UniqueName");
+                if (uniqueName == null)
                 {
-                    solmanifset.AddFirst(XElement.Parse(string.Format(@" <UniqueName>{0}</UniqueName>", SolutionName)));
+                    solutionManifest.AddFirst(XElement.Parse(string.Format(@" <UniqueName>{0}</UniqueName>", SolutionName)));
                 }
-                int i = 0;
-
-
-
                 foreach (EntityRibbon entityRibbon in EntityRibbons)
                 {
                     // Null ribbons are skipped, and so are ribbons with a null or empty
                     // LogicalName.
                     if (entityRibbon != null && entityRibbon.LogicalName != "" && entityRibbon.LogicalName != null)
                     {
-                        var rootcom = solmanifset.Element("RootComponents");
+                        var rootComponents = solutionManifest.Element("RootComponents");
                         // RootComponents must already exist in solution.xml. One entry is
                         // prepended per ribbon, with no check for a logical name that is already
                         // listed.
-                        rootcom.AddFirst(XElement.Parse(string.Format(@"<RootComponent schemaName=""{0}"" type=""1"" />", entityRibbon.LogicalName)));
+                        rootComponents.AddFirst(XElement.Parse(string.Format(@"<RootComponent schemaName=""{0}"" type=""1"" />", entityRibbon.LogicalName)));
                         // Entities may sit at any depth in customizations.xml. An XDocument holds
                         // only one root element, so the fallback below can only succeed for a
                         // template with no root; the template is expected to provide Entities.
-                        var entity = customizations.Descendants("Entities").FirstOrDefault();
-                        if (entity == null)
+                        var entities = customizations.Descendants("Entities").FirstOrDefault();
+                        if (entities == null)
                         {
                             customizations.AddFirst(new XElement("Entities"));
-                            entity = customizations.Element("Entities");
+                            entities = customizations.Element("Entities");
                         }
                         // The Name text is lower-cased before comparing, but EntityName is not, so
                         // EntityName must be lower case to match an existing entry. Every Entity
                         // in the template needs a Name child.
-                        var ent = entity.Descendants("Entity").FirstOrDefault(obj => obj.Element("Name").Value.ToLower() == entityRibbon.EntityName);
-                        if (ent == null)
+                        var entity = entities.Descendants("Entity").FirstOrDefault(obj => obj.Element("Name").Value.ToLower() == entityRibbon.EntityName);
+                        if (entity == null)
                         {
-                            entity.AddFirst(ent = XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityRibbon.EntityName)));
+                            entities.AddFirst(entity = XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityRibbon.EntityName)));
                         }
                         // The matched or newly added Entity receives the ribbon parts.
-                        var rdxml = ent.Descendants("RibbonDiffXml").FirstOrDefault();
+                        var ribbonDiffXml = entity.Descendants("RibbonDiffXml").FirstOrDefault();
 
                         if ((entityRibbon.EnableRule != null && entityRibbon.EnableRule.Count() > 0) || (entityRibbon.DisplayRule != null && entityRibbon.DisplayRule.Count() > 0))
                         {
-                            var rd = rdxml.Element("RuleDefinitions");
-                            if (rd == null)
+                            var ruleDefinitions = ribbonDiffXml.Element("RuleDefinitions");
+                            if (ruleDefinitions == null)
                             {
-                                // TabDisplayRules is created as a first child so that rd.LastNode
-                                // is non-null for the AddAfterSelf calls below. Those calls give
-                                // the order TabDisplayRules, DisplayRules, EnableRules. A
-                                // RuleDefinitions already present in the template needs at least
-                                // one child node for the same reason.
-                                rdxml.AddFirst(new XElement("RuleDefinitions"));
-                                rd = rdxml.Element("RuleDefinitions");
-                                rd.AddFirst(new XElement("TabDisplayRules"));
+                                // TabDisplayRules is created as a first child so that
+                                // ruleDefinitions.LastNode is non-null for the AddAfterSelf calls
+                                // below. Those calls give the order TabDisplayRules, DisplayRules,
+                                // EnableRules. A RuleDefinitions already present in the template
+                                // needs at least one child node for the same reason.
+                                ribbonDiffXml.AddFirst(new XElement("RuleDefinitions"));
+                                ruleDefinitions = ribbonDiffXml.Element("RuleDefinitions");
+                                ruleDefinitions.AddFirst(new XElement("TabDisplayRules"));
                             }
-                            var display = rd.Element("DisplayRules");
+                            var display = ruleDefinitions.Element("DisplayRules");
                             if (display == null)
                             {
-                                rd.LastNode.AddAfterSelf(new XElement("DisplayRules"));
-                                display = rd.Element("DisplayRules");
+                                ruleDefinitions.LastNode.AddAfterSelf(new XElement("DisplayRules"));
+                                display = ruleDefinitions.Element("DisplayRules");
                             }
                             if (entityRibbon.DisplayRule != null && entityRibbon.DisplayRule.Count() > 0)
                             {
                                 foreach (XElement displayRule in entityRibbon.DisplayRule)
                                 {
-                                    XElement el = displayRule;
                                     // AddFirst reverses the input order, so rules [A, B] end up as
                                     // B, A. An element that already has a parent is copied rather
                                     // than moved, so the same XElement can be handed in for
                                     // several entities.
-                                    display.AddFirst(el);
+                                    display.AddFirst(displayRule);
                                 }
                             }
 
-                            var enable = rd.Element("EnableRules");
+                            var enable = ruleDefinitions.Element("EnableRules");
                             if (enable == null)
                             {
-                                rd.LastNode.AddAfterSelf(new XElement("EnableRules"));
-                                enable = rd.Element("EnableRules");
+                                ruleDefinitions.LastNode.AddAfterSelf(new XElement("EnableRules"));
+                                enable = ruleDefinitions.Element("EnableRules");
                             }
                             if (entityRibbon.EnableRule != null && entityRibbon.EnableRule.Count() > 0)
                             {
-                                foreach (XElement enabeleRule in entityRibbon.EnableRule)
+                                foreach (XElement enableRule in entityRibbon.EnableRule)
                                 {
-                                    XElement el = enabeleRule;
-
-                                    enable.AddFirst(el);
+                                    enable.AddFirst(enableRule);
 
                                 }
                             }
                         }
-                        var commandef = rdxml.Element("CommandDefinitions");
-                        if (commandef == null)
+                        var commandDefinitions = ribbonDiffXml.Element("CommandDefinitions");
+                        if (commandDefinitions == null)
                         {
-                            rdxml.AddFirst(new XElement("CommandDefinitions"));
-                            commandef = rdxml.Element("CommandDefinitions");
+                            ribbonDiffXml.AddFirst(new XElement("CommandDefinitions"));
+                            commandDefinitions = ribbonDiffXml.Element("CommandDefinitions");
                         }
                         // CommandDefinition and CustomAction get no null check, unlike the rule
                         // lists. They must be non-null, though they may be empty.
@@ -435,41 +417,37 @@ namespace LANTEBEX.RibbonEditor
                         {
                             foreach (XElement commandDef in entityRibbon.CommandDefinition)
                             {
-                                XElement el = commandDef;
-                                commandef.AddFirst(el);
+                                commandDefinitions.AddFirst(commandDef);
                             }
                         }
-                        var Customaction = rdxml.Element("CustomActions");
-                        if (Customaction == null)
+                        var customActions = ribbonDiffXml.Element("CustomActions");
+                        if (customActions == null)
                         {
                             // CustomActions is added to the front after CommandDefinitions, and
                             // RuleDefinitions was created before both. The final order inside
                             // RibbonDiffXml is therefore CustomActions, CommandDefinitions,
                             // RuleDefinitions. Reordering these steps changes that element order.
-                            rdxml.AddFirst(new XElement("CustomActions"));
-                            Customaction = rdxml.Element("CustomActions");
+                            ribbonDiffXml.AddFirst(new XElement("CustomActions"));
+                            customActions = ribbonDiffXml.Element("CustomActions");
                         }
                         if (entityRibbon.CustomAction.Count() > 0)
                         {
                             foreach (XElement customact in entityRibbon.CustomAction)
                             {
-                                var cu = customact.ToString();
                                 // The serialized action is used as a format string, so every {0}
                                 // becomes the entity's logical name. For example, Id="{0}.btn"
                                 // with "account" gives Id="account.btn". Any other literal brace
                                 // in the XML must be doubled as {{ or }}, or string.Format throws
                                 // FormatException.
-                                XElement el = XElement.Parse(String.Format(cu, entityRibbon.LogicalName));
-                                Customaction.AddFirst(el);
+                                customActions.AddFirst(XElement.Parse(String.Format(customact.ToString(), entityRibbon.LogicalName)));
                             }
                         }
                     }
-                    i++;
                 }
 
 
 
-                //create xlm files and add to solution zip
+                //create xml files and add to solution zip
                 zipStream.PutNextEntry(new ZipEntry("solution.xml"));
                 zipStream.Write(Encoding.UTF8.GetBytes(solution.ToString()), 0, Encoding.UTF8.GetBytes(solution.ToString()).Length);
 
@@ -483,7 +461,7 @@ namespace LANTEBEX.RibbonEditor
                 //get Send Solution stream to server
                 byte[] buffer = new byte[solutionPackageStream.Length];
                 zipStream.Finish();
-                string len = solutionPackageStream.Read(buffer, 0, buffer.Length).ToString();
+                solutionPackageStream.Read(buffer, 0, buffer.Length);
                 solutionPackageStream.Position = 0;
             }
             OrganizationRequest request = new OrganizationRequest();
@@ -522,16 +500,16 @@ namespace LANTEBEX.RibbonEditor
                 XDocument solution = XDocument.Load("LANTEBEX.RibbonEditor;component/Resources/solution.xml");
                 XDocument contentType = XDocument.Load("LANTEBEX.RibbonEditor;component/Resources/[Content_Types].xml");
                 XDocument customizations = XDocument.Load("LANTEBEX.RibbonEditor;component/Resources/customizations.xml");
-                XElement solmanifset = solution.Descendants("SolutionManifest").FirstOrDefault();
-                var cd = solmanifset.Element("LocalizedName");
-                if (cd == null)
+                XElement solutionManifest = solution.Descendants("SolutionManifest").FirstOrDefault();
+                var localizedName = solutionManifest.Element("LocalizedName");
+                if (localizedName == null)
                 {
-                    solmanifset.AddFirst(XElement.Parse(string.Format(@"<LocalizedNames><LocalizedName description=""{0}"" languagecode=""1033"" /></LocalizedNames>", SolutionName)));
+                    solutionManifest.AddFirst(XElement.Parse(string.Format(@"<LocalizedNames><LocalizedName description=""{0}"" languagecode=""1033"" /></LocalizedNames>", SolutionName)));
                 }
-                var uname = solmanifset.Element("UniqueName");
-                if (uname == null)
+                var uniqueName = solutionManifest.Element("UniqueName");
+                if (uniqueName == null)
                 {
-                    solmanifset.AddFirst(XElement.Parse(string.Format(@" <UniqueName>{0}</UniqueName>", SolutionName)));
+                    solutionManifest.AddFirst(XElement.Parse(string.Format(@" <UniqueName>{0}</UniqueName>", SolutionName)));
                 }
                 int i = 0;
                 // i advances for null entries too, so each entity name stays aligned with its
@@ -540,111 +518,103 @@ namespace LANTEBEX.RibbonEditor
                 {
                     if (entityname != null)
                     {
-                        var rootcom = solmanifset.Element("RootComponents");
-                        rootcom.AddFirst(XElement.Parse(string.Format(@"<RootComponent schemaName=""{0}"" type=""1"" />", LogicalName[i])));
-                        var entity = customizations.Descendants("Entities").FirstOrDefault();
-                        if (entity == null)
+                        var rootComponents = solutionManifest.Element("RootComponents");
+                        rootComponents.AddFirst(XElement.Parse(string.Format(@"<RootComponent schemaName=""{0}"" type=""1"" />", LogicalName[i])));
+                        var entities = customizations.Descendants("Entities").FirstOrDefault();
+                        if (entities == null)
                         {
                             customizations.AddFirst(new XElement("Entities"));
-                            entity = customizations.Element("Entities");
+                            entities = customizations.Element("Entities");
                         }
-                        var ent = entity.Descendants("Entity").FirstOrDefault(obj => obj.Element("Name").Value.ToLower() == entityname);
-                        if (ent == null)
+                        var entity = entities.Descendants("Entity").FirstOrDefault(obj => obj.Element("Name").Value.ToLower() == entityname);
+                        if (entity == null)
                         {
-                            entity.AddFirst(ent = XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityname)));
+                            entities.AddFirst(entity = XElement.Parse(string.Format(@"<Entity><Name LocalizedName=""{0}"" OriginalName=""{0}"">{0}</Name><ObjectTypeCode>1</ObjectTypeCode><RibbonDiffXml></RibbonDiffXml></Entity>", entityname)));
                         }
-                        var rdxml = ent.Descendants("RibbonDiffXml").FirstOrDefault();
+                        var ribbonDiffXml = entity.Descendants("RibbonDiffXml").FirstOrDefault();
                         if ((EnableRule != null && EnableRule.Length > 0) || (DisplayRule != null && DisplayRule.Length > 0))
                         {
-                            var rd = rdxml.Element("RuleDefinitions");
-                            if (rd == null)
+                            var ruleDefinitions = ribbonDiffXml.Element("RuleDefinitions");
+                            if (ruleDefinitions == null)
                             {
-                                rdxml.AddFirst(new XElement("RuleDefinitions"));
-                                rd = rdxml.Element("RuleDefinitions");
-                                rd.AddFirst(new XElement("TabDisplayRules"));
+                                ribbonDiffXml.AddFirst(new XElement("RuleDefinitions"));
+                                ruleDefinitions = ribbonDiffXml.Element("RuleDefinitions");
+                                ruleDefinitions.AddFirst(new XElement("TabDisplayRules"));
                             }
-                            var display = rd.Element("DisplayRules");
+                            var display = ruleDefinitions.Element("DisplayRules");
                             if (display == null)
                             {
-                                rd.LastNode.AddAfterSelf(new XElement("DisplayRules"));
-                                display = rd.Element("DisplayRules");
+                                ruleDefinitions.LastNode.AddAfterSelf(new XElement("DisplayRules"));
+                                display = ruleDefinitions.Element("DisplayRules");
                             }
                             if (DisplayRule != null && DisplayRule.Length > 0)
                             {
-                                foreach (XElement disprul in DisplayRule)
+                                foreach (XElement displayRule in DisplayRule)
                                 {
-                                    XElement el = disprul;
                                     // Every rule, command and action element needs an Id
                                     // attribute, or reading Value throws here.
-                                    var dat = el.Attribute("Id").Value;
+                                    var id = displayRule.Attribute("Id").Value;
                                     if (Maingrid[i])
                                     {
-                                        if (dat == "'")
+                                        if (id == "'")
                                         {
-                                            el = disprul;
-                                            display.AddFirst(el);
+                                            display.AddFirst(displayRule);
                                         }
                                     }
                                     if (Subgrid[i])
                                     {
-                                        if (dat == "'")
+                                        if (id == "'")
                                         {
-                                            el = disprul;
-                                            display.AddFirst(el);
+                                            display.AddFirst(displayRule);
                                         }
                                     }
                                 }
                             }
 
-                            var enable = rd.Element("EnableRules");
+                            var enable = ruleDefinitions.Element("EnableRules");
                             if (enable == null)
                             {
-                                rd.LastNode.AddAfterSelf(new XElement("EnableRules"));
-                                enable = rd.Element("EnableRules");
+                                ruleDefinitions.LastNode.AddAfterSelf(new XElement("EnableRules"));
+                                enable = ruleDefinitions.Element("EnableRules");
                             }
                             if (EnableRule != null && EnableRule.Length > 0)
                             {
-                                foreach (XElement enarul in EnableRule)
+                                foreach (XElement enableRule in EnableRule)
                                 {
-                                    XElement el = enarul;
-                                    var dat = el.Attribute("Id").Value;
+                                    var id = enableRule.Attribute("Id").Value;
                                     if (Maingrid[i])
                                     {
-                                        if (dat == "'")
+                                        if (id == "'")
                                         {
-                                            el = enarul;
-                                            enable.AddFirst(el);
+                                            enable.AddFirst(enableRule);
                                         }
                                     }
                                     if (Subgrid[i])
                                     {
-                                        if (dat == "sgenablebtngrid")
+                                        if (id == "sgenablebtngrid")
                                         {
-                                            el = enarul;
-                                            enable.AddFirst(el);
+                                            enable.AddFirst(enableRule);
                                         }
                                     }
                                 }
                             }
                         }
-                        var commandef = rdxml.Element("CommandDefinitions");
-                        if (commandef == null)
+                        var commandDefinitions = ribbonDiffXml.Element("CommandDefinitions");
+                        if (commandDefinitions == null)
                         {
-                            rdxml.AddFirst(new XElement("CommandDefinitions"));
-                            commandef = rdxml.Element("CommandDefinitions");
+                            ribbonDiffXml.AddFirst(new XElement("CommandDefinitions"));
+                            commandDefinitions = ribbonDiffXml.Element("CommandDefinitions");
                         }
                         if (CommandDefinition.Length > 0)
                         {
-                            foreach (XElement commetc in CommandDefinition)
+                            foreach (XElement commandDef in CommandDefinition)
                             {
-                                XElement el = commetc;
-                                var dat = el.Attribute("Id").Value;
+                                var id = commandDef.Attribute("Id").Value;
                                 if (Maingrid[i])
                                 {
-                                    if (dat == "btnExport.Grid.Command" || dat == "btnExport.Grid.Query" || dat == "addnewrowbtn.Grid.Command")
+                                    if (id == "btnExport.Grid.Command" || id == "btnExport.Grid.Query" || id == "addnewrowbtn.Grid.Command")
                                     {
-                                        el = commetc;
-                                        commandef.AddFirst(el);
+                                        commandDefinitions.AddFirst(commandDef);
                                     }
                                 }
                                 // The main grid and subgrid use separate Ids marked by the "sg"
@@ -652,42 +622,36 @@ namespace LANTEBEX.RibbonEditor
                                 // commands.
                                 if (Subgrid[i])
                                 {
-                                    if (dat == "sgbtnExport.Grid.Command" || dat == "sgbtnExport.Grid.Query" || dat == "sgaddnewrowbtn.Grid.Command")
+                                    if (id == "sgbtnExport.Grid.Command" || id == "sgbtnExport.Grid.Query" || id == "sgaddnewrowbtn.Grid.Command")
                                     {
-                                        el = commetc;
-                                        commandef.AddFirst(el);
+                                        commandDefinitions.AddFirst(commandDef);
                                     }
                                 }
                             }
                         }
-                        var Customaction = rdxml.Element("CustomActions");
-                        if (Customaction == null)
+                        var customActions = ribbonDiffXml.Element("CustomActions");
+                        if (customActions == null)
                         {
-                            rdxml.AddFirst(new XElement("CustomActions"));
-                            Customaction = rdxml.Element("CustomActions");
+                            ribbonDiffXml.AddFirst(new XElement("CustomActions"));
+                            customActions = ribbonDiffXml.Element("CustomActions");
                         }
                         if (CustomAction.Length > 0)
                         {
                             foreach (XElement customact in CustomAction)
                             {
-                                XElement el = customact;
-                                var dat = el.Attribute("Id").Value;
+                                var id = customact.Attribute("Id").Value;
                                 if (Maingrid[i])
                                 {
-                                    if (dat == "ProjectTemplateExport" || dat == "AddnewRowTempalte")
+                                    if (id == "ProjectTemplateExport" || id == "AddnewRowTempalte")
                                     {
-                                        var cu = customact.ToString();
-                                        el = XElement.Parse(String.Format(cu, LogicalName[i]));
-                                        Customaction.AddFirst(el);
+                                        customActions.AddFirst(XElement.Parse(String.Format(customact.ToString(), LogicalName[i])));
                                     }
                                 }
                                 if (Subgrid[i])
                                 {
-                                    if (dat == "sgProjectTemplateExport" || dat == "sgAddnewRowTempalte")
+                                    if (id == "sgProjectTemplateExport" || id == "sgAddnewRowTempalte")
                                     {
-                                        var cu = customact.ToString();
-                                        el = XElement.Parse(String.Format(cu, LogicalName[i]));
-                                        Customaction.AddFirst(el);
+                                        customActions.AddFirst(XElement.Parse(String.Format(customact.ToString(), LogicalName[i])));
                                     }
                                 }
                             }
@@ -695,7 +659,7 @@ namespace LANTEBEX.RibbonEditor
                     }
                     i++;
                 }
-                //create xlm files and add to solution zip
+                //create xml files and add to solution zip
                 zipStream.PutNextEntry(new ZipEntry("solution.xml"));
                 zipStream.Write(Encoding.UTF8.GetBytes(solution.ToString()), 0, Encoding.UTF8.GetBytes(solution.ToString()).Length);
 
@@ -709,7 +673,7 @@ namespace LANTEBEX.RibbonEditor
                 //get Send Solution stream to server
                 byte[] buffer = new byte[solutionPackageStream.Length];
                 zipStream.Finish();
-                string len = solutionPackageStream.Read(buffer, 0, buffer.Length).ToString();
+                solutionPackageStream.Read(buffer, 0, buffer.Length);
                 solutionPackageStream.Position = 0;
             }
             OrganizationRequest request = new OrganizationRequest();
@@ -739,15 +703,15 @@ namespace LANTEBEX.RibbonEditor
         /// Get the existing entity rule solution
         /// </summary>
 
-        public void getExistingSolutionToDelete(string Solutionname, List<EntityRibbon> EntityRibbons, RequestCompletedDelete retunresponce,
+        public void getExistingSolutionToDelete(string Solutionname, List<EntityRibbon> EntityRibbons, RequestCompletedDelete returnResponse,
             Uri serverUrl)
         {
-            solname = Solutionname;
-            servurl = serverUrl;
-            ResponseDelete = retunresponce;
+            solutionName = Solutionname;
+            this.serverUrl = serverUrl;
+            ResponseDelete = returnResponse;
             Uri theuri = new Uri(serverUrl + @"/XRMServices/2011/Organization.svc/web");
             BasicHttpBinding binding = new BasicHttpBinding(theuri.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly);
-            binding.MaxReceivedMessageSize = 2147483647;
+            binding.MaxReceivedMessageSize = int.MaxValue;
             binding.MaxBufferSize = int.MaxValue;
             binding.SendTimeout = TimeSpan.FromMinutes(10);
             binding.CloseTimeout = TimeSpan.FromMinutes(10);
@@ -768,7 +732,7 @@ namespace LANTEBEX.RibbonEditor
                                 Operator = ConditionOperator.Equal,
                                 Values = new ObservableCollection<object>
                                     {
-                                        solname.ToString()
+                                        solutionName.ToString()
                                     }
                             }
                         }
@@ -785,17 +749,7 @@ namespace LANTEBEX.RibbonEditor
         private void service_RetrieveSolutionForDeleteCompleted(object sender, RetrieveMultipleCompletedEventArgs e)
         {
             service.RetrieveMultipleCompleted -= new EventHandler<RetrieveMultipleCompletedEventArgs>(service_RetrieveSolutionForDeleteCompleted);
-            var cobj = false;
             if (e.Error == null && e.Result.Entities.Count != 0)
-            {
-                var cid = e.Result.Entities[0].Id;
-                cobj = false;
-            }
-            else
-            {
-                cobj = true;
-            }
-            if (!cobj)
             {
                 service.DeleteAsync("solution", e.Result.Entities[0].Id);
                 service.DeleteCompleted += new EventHandler<System.ComponentModel.AsyncCompletedEventArgs>(service_SolutionDeletingCompleted);
