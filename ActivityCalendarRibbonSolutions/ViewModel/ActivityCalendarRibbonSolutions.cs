@@ -12,7 +12,6 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
-using System.Windows.Controls;
 
 
 
@@ -411,7 +410,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
 
         public EntityContext Context;
         private bool isDownloadActive = false;
-        int listboxexsitedCount = 0;
+        int listboxExistingCount = 0;
 
 
 
@@ -539,8 +538,8 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
         {
             ShowBusyIndicator = false;
             ShowRetrievingIndicatort = true;
-            var Uri = ServerUtility.ServiceUrl;
-            Context = EntityContext.GetEntityContext(new Uri(Uri));
+            var serverUrl = ServerUtility.ServiceUrl;
+            Context = EntityContext.GetEntityContext(new Uri(serverUrl));
             // Retrieve all entities
             Context.RetrieveAllEntityMetadata(reqcomp, EntityFilters.Entity, null);
         }
@@ -568,8 +567,8 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
         /// </summary>
         public void RetrieveExistingRecords()
         {
-            var Uri = ServerUtility.ServiceUrl;
-            Context = EntityContext.GetEntityContext(new Uri(Uri));
+            var serverUrl = ServerUtility.ServiceUrl;
+            Context = EntityContext.GetEntityContext(new Uri(serverUrl));
 
 
             // Create the query expression
@@ -599,9 +598,8 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
             ActivityCalendarSettingsRecordColl = new ObservableCollection<ActivityCalendarSettings>();
             Temp = new ObservableCollection<ListBoxItemsModel>();
             ListboxCollection = Temp;
-            EntityCollection EntityColl = new EntityCollection();
             // Take the entity collection of your ExecuteMultipleResponse
-            EntityColl = (EntityCollection)(((ExecuteCompletedEventArgs)e).Result.Results[0]).Value;
+            EntityCollection EntityColl = (EntityCollection)(((ExecuteCompletedEventArgs)e).Result.Results[0]).Value;
             if (EntityColl.Entities.Count > 0)
             {
                 for (short i = 0; i < EntityColl.Entities.Count; i++)
@@ -622,11 +620,11 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                         record.IsSubGrid = entity.Attributes.ContainsKey("mtcac_subgrid") ? entity.GetAttributeValue<bool>("mtcac_subgrid") : false;
                         ActivityCalendarSettingsRecordColl.Add(record);
                     }
-                    ListBoxItemsModel ItemsModelColl = new ListBoxItemsModel();
+                    ListBoxItemsModel listBoxItem = new ListBoxItemsModel();
                     // Value always holds the stored logical name. Key is set only when that name
                     // is found in the filtered metadata, so records for entities not offered keep
                     // Key unset.
-                    ItemsModelColl.Value=entity["mtcac_name"].ToString(); 
+                    listBoxItem.Value=entity["mtcac_name"].ToString(); 
                     foreach (EntityMetadata eachEntity in Entities)
                     {
                         if (eachEntity.LogicalName.ToString() == entity["mtcac_name"].ToString())
@@ -635,7 +633,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                             // entity itself.
                             if (eachEntity.LogicalName.ToString()!="mtcac_activitycalendarsettings" || eachEntity.LogicalName.ToString() == "queue" || eachEntity.LogicalName.ToString() == "equipment" || eachEntity.LogicalName.ToString() == "recurringappointmentmaster" || eachEntity.LogicalName.ToString() == "lantebex_licensing")
                             {
-                                ItemsModelColl.Key = eachEntity.LogicalName.ToString();
+                                listBoxItem.Key = eachEntity.LogicalName.ToString();
                                 
                                 break;
                             }
@@ -645,11 +643,10 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     }
 
 
-                    Temp.Add(ItemsModelColl);
+                    Temp.Add(listBoxItem);
                 }
-                ObservableCollection<ListBoxItemsModel> tempCollection = Temp;
                 // The existing-entity list is shown sorted by logical name.
-                ListboxCollection = ServerUtility.ToObservableCollection<ListBoxItemsModel>(tempCollection.OrderBy(a =>a.Value));
+                ListboxCollection = ServerUtility.ToObservableCollection<ListBoxItemsModel>(Temp.OrderBy(a =>a.Value));
                 
             }
             settComboboxdata();
@@ -732,7 +729,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
         /// CheckBox Values to get All the MultiSelcet Logical Names
         /// </summary>
         /// <param name="sender"></param>
-        private void Chk_CkeckedUnchecked(object sender)
+        private void Chk_CheckedUnchecked(object sender)
         {
             // Ticking or unticking the "All" item sets every other item to the same state.
             if ((sender as CheckBox).Content.ToString() == "All" && (sender as CheckBox).IsChecked == true)
@@ -780,14 +777,14 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     </CommandUIDefinition>
                     </CustomAction>");
 
-                    XElement elCommand = XElement.Parse(@"<CustomAction Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName.CustomAction"" Location=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.Controls._children"" Sequence=""30"">
+                    XElement elHomeGridAction = XElement.Parse(@"<CustomAction Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName.CustomAction"" Location=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.Controls._children"" Sequence=""30"">
                         <CommandUIDefinition>
         <Button Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName"" Command=""HomeGridButtonCommand"" Sequence=""90"" ToolTipTitle=""Activity Calendar"" LabelText=""Activity Calendar"" ToolTipDescription=""Activity Calendar"" Image16by16=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar16.png"" Image32by32=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar32.png"" TemplateAlias=""o1"" />
                             
                        </CommandUIDefinition>
                     </CustomAction>");
 
-                    XElement elgrid = XElement.Parse(@"<CustomAction Id=""{0}.SubGridcustomActionid"" Location=""Mscrm.SubGrid.{0}.MainTab.Collaborate.Controls._children"">
+                    XElement elSubGridAction = XElement.Parse(@"<CustomAction Id=""{0}.SubGridcustomActionid"" Location=""Mscrm.SubGrid.{0}.MainTab.Collaborate.Controls._children"">
       <CommandUIDefinition>
         <Button Id=""{0}SubgridButtonid"" Command=""SubgridButtonCommand"" Sequence=""100"" ToolTipTitle=""Activity Calendar"" LabelText=""Activity Calendar"" ToolTipDescription=""Activity Calendar"" Image16by16=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar16.png"" Image32by32=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar32.png"" TemplateAlias=""o1"" />
       </CommandUIDefinition>
@@ -909,13 +906,13 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                     }
                                     if (ischkHome == true)
                                     {
-                                        entity.CustomAction.Add(elCommand);
+                                        entity.CustomAction.Add(elHomeGridAction);
                                         entity.CommandDefinition.Add(elGridDefinition);
                                         entity.EnableRule.Add(HomeGridState);
                                     }
                                     if (ischkSubgrid == true)
                                     {
-                                        entity.CustomAction.Add(elgrid);
+                                        entity.CustomAction.Add(elSubGridAction);
                                         entity.CommandDefinition.Add(elSubGridDefinition);
                                         entity.EnableRule.Add(Subgridstate);
                                     }
@@ -957,13 +954,13 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                 }
                                 if (ButtonCreationHome == true)
                                 {
-                                    entity.CustomAction.Add(elCommand);
+                                    entity.CustomAction.Add(elHomeGridAction);
                                     entity.CommandDefinition.Add(elGridDefinition);
                                     entity.EnableRule.Add(HomeGridState);
                                 }
                                 if (ButtonCreationSubGrid == true)
                                 {
-                                    entity.CustomAction.Add(elgrid);
+                                    entity.CustomAction.Add(elSubGridAction);
                                     entity.CommandDefinition.Add(elSubGridDefinition);
                                     entity.EnableRule.Add(Subgridstate);
                                 }
@@ -984,14 +981,14 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     if (entityRibbonCollections.Count > 0)
                     {
                         
-                        var Uri = new Uri(ServerUtility.ServiceUrl);
+                        var serverUri = new Uri(ServerUtility.ServiceUrl);
                         LANTEBEX.RibbonEditor.RibbonEditor editor = new LANTEBEX.RibbonEditor.RibbonEditor();
                         ShowBusyIndicator = false;
                         ShowImporIndicatort = true;
                         // The same solution name is used by add, remove and update, so each import
                         // carries the complete set of buttons.
                         editor.Import("MTCAC_ActivityCalendarSettings", entityRibbonCollections,
-                            new LANTEBEX.RibbonEditor.RequestCompletedDel(resptoreturn), Uri);
+                            new LANTEBEX.RibbonEditor.RequestCompletedDel(resptoreturn), serverUri);
                     }
 
 
@@ -1137,11 +1134,11 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     entityRibbon.Maingrid = true;
                     entityRibbon.Subgrid = false;
                     removeRibbonCollections.Add(entityRibbon);
-                    var Uri = new Uri(ServerUtility.ServiceUrl);
+                    var serverUri = new Uri(ServerUtility.ServiceUrl);
                     LANTEBEX.RibbonEditor.RibbonEditor editor = new LANTEBEX.RibbonEditor.RibbonEditor();
                     ShowBusyIndicator = false;
                     ShowRemovingIndicatort = true;
-                    editor.Import("MTCAC_ActivityCalendarSettings", removeRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDel(resptoRemove), Uri);
+                    editor.Import("MTCAC_ActivityCalendarSettings", removeRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDel(resptoRemove), serverUri);
 
                 }
                 else
@@ -1164,14 +1161,14 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     </CommandUIDefinition>
                     </CustomAction>");
 
-                    XElement elCommand = XElement.Parse(@"<CustomAction Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName.CustomAction"" Location=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.Controls._children"" Sequence=""30"">
+                    XElement elHomeGridAction = XElement.Parse(@"<CustomAction Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName.CustomAction"" Location=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.Controls._children"" Sequence=""30"">
                         <CommandUIDefinition>
         <Button Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName"" Command=""HomeGridButtonCommand"" Sequence=""90"" ToolTipTitle=""ActivityCalendarButton"" LabelText=""Activity Calendar Button"" ToolTipDescription=""ActivityCalendarButton"" Image16by16=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar16.png"" Image32by32=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar32.png"" TemplateAlias=""o1"" />
                             
                        </CommandUIDefinition>
                     </CustomAction>");
 
-                    XElement elgrid = XElement.Parse(@"<CustomAction Id=""{0}.SubGridcustomActionid"" Location=""Mscrm.SubGrid.{0}.MainTab.Collaborate.Controls._children"">
+                    XElement elSubGridAction = XElement.Parse(@"<CustomAction Id=""{0}.SubGridcustomActionid"" Location=""Mscrm.SubGrid.{0}.MainTab.Collaborate.Controls._children"">
       <CommandUIDefinition>
         <Button Id=""{0}SubgridButtonid"" Command=""SubgridButtonCommand"" Sequence=""100"" ToolTipTitle=""ActivityCalendarButton"" LabelText=""ActivityCalendarButton"" ToolTipDescription=""ActivityCalendarButton"" Image16by16=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar16.png"" Image32by32=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar32.png"" TemplateAlias=""o1"" />
       </CommandUIDefinition>
@@ -1236,7 +1233,6 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     // not in the set.
                     if (ListboxSelected != null && ListboxSelected.Key != null && ListboxCollection.Count > 1)
                     {
-                        short A_entityCount = 0;
                         for (short i = 0; i < ListboxCollection.Count; i++)
                         {
                             // Entities are compared by Key, the logical name matched against
@@ -1282,20 +1278,19 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                         }
                                         if (ischkHome == true)
                                         {
-                                            entity.CustomAction.Add(elCommand);
+                                            entity.CustomAction.Add(elHomeGridAction);
                                             entity.CommandDefinition.Add(elGridDefinition);
                                             entity.EnableRule.Add(HomeGridState);
                                         }
                                         if (ischkSubgrid == true)
                                         {
-                                            entity.CustomAction.Add(elgrid);
+                                            entity.CustomAction.Add(elSubGridAction);
                                             entity.CommandDefinition.Add(elSubGridDefinition);
                                             entity.EnableRule.Add(Subgridstate);
                                         }
                                         //***Command
 
 
-                                        A_entityCount++;
                                         removeRibbonCollections.Add(entity);
                                         break;
 
@@ -1304,11 +1299,11 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                 }
                             }
                         }
-                        var Uri = new Uri(ServerUtility.ServiceUrl);
+                        var serverUri = new Uri(ServerUtility.ServiceUrl);
                         LANTEBEX.RibbonEditor.RibbonEditor editor = new LANTEBEX.RibbonEditor.RibbonEditor();
                         ShowBusyIndicator = false;
                         ShowRemovingIndicatort = true;
-                        editor.Import("MTCAC_ActivityCalendarSettings", removeRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDel(respReturntoRemove), Uri);
+                        editor.Import("MTCAC_ActivityCalendarSettings", removeRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDel(respReturntoRemove), serverUri);
 
                     }
 
@@ -1541,7 +1536,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
             {
                 ShowDataSettingCompletedIndicatort = false;
                 ShowBusyIndicator = true;
-                List<EntityRibbon> removeRibbonCollections = new List<EntityRibbon>();
+                List<EntityRibbon> updateRibbonCollections = new List<EntityRibbon>();
                 //**Using XElements
                 XElement elCustomAction = XElement.Parse(@"<CustomAction Id=""Mscrm.Form.{0}.MainTab.Collaborate.ActivityCalendarButton.CustomAction"" Location=""Mscrm.Form.{0}.MainTab.Collaborate.Controls._children"">
                     <CommandUIDefinition>
@@ -1549,14 +1544,14 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     </CommandUIDefinition>
                     </CustomAction>");
 
-                XElement elCommand = XElement.Parse(@"<CustomAction Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName.CustomAction"" Location=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.Controls._children"" Sequence=""30"">
+                XElement elHomeGridAction = XElement.Parse(@"<CustomAction Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName.CustomAction"" Location=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.Controls._children"" Sequence=""30"">
                         <CommandUIDefinition>
         <Button Id=""Mscrm.HomepageGrid.{0}.MainTab.Collaborate.ActivityCalendarButtonName"" Command=""HomeGridButtonCommand"" Sequence=""90"" ToolTipTitle=""ActivityCalendarButton"" LabelText=""Activity Calendar Button"" ToolTipDescription=""ActivityCalendarButton"" Image16by16=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar16.png"" Image32by32=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar32.png"" TemplateAlias=""o1"" />
                             
                        </CommandUIDefinition>
                     </CustomAction>");
 
-                XElement elgrid = XElement.Parse(@"<CustomAction Id=""{0}.SubGridcustomActionid"" Location=""Mscrm.SubGrid.{0}.MainTab.Collaborate.Controls._children"">
+                XElement elSubGridAction = XElement.Parse(@"<CustomAction Id=""{0}.SubGridcustomActionid"" Location=""Mscrm.SubGrid.{0}.MainTab.Collaborate.Controls._children"">
       <CommandUIDefinition>
         <Button Id=""{0}SubgridButtonid"" Command=""SubgridButtonCommand"" Sequence=""100"" ToolTipTitle=""ActivityCalendarButton"" LabelText=""ActivityCalendarButton"" ToolTipDescription=""ActivityCalendarButton"" Image16by16=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar16.png"" Image32by32=""$webresource:mtcac_/ActivityCalendar/Images/ActivityCalendar32.png"" TemplateAlias=""o1"" />
       </CommandUIDefinition>
@@ -1620,7 +1615,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                
                 // Set once getExistingSolutionToDelete has been called, so the import below is not
                 // started as well for the same update.
-                bool isTrigger = false;
+                bool isSolutionDeleteStarted = false;
                 for (short i = 0; i < ListboxCollection.Count; i++)
                 {
                     bool chkForm = false;
@@ -1680,17 +1675,17 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                 }
                                 if (ischkHome == true)
                                 {
-                                    entity.CustomAction.Add(elCommand);
+                                    entity.CustomAction.Add(elHomeGridAction);
                                     entity.CommandDefinition.Add(elGridDefinition);
                                     entity.EnableRule.Add(HomeGridState);
                                 }
                                 if (ischkSubgrid == true)
                                 {
-                                    entity.CustomAction.Add(elgrid);
+                                    entity.CustomAction.Add(elSubGridAction);
                                     entity.CommandDefinition.Add(elSubGridDefinition);
                                     entity.EnableRule.Add(Subgridstate);
                                 }
-                                removeRibbonCollections.Add(entity);
+                                updateRibbonCollections.Add(entity);
 
                                 //***Command
                                 break;
@@ -1702,14 +1697,14 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                                 // simply omitted from the import.
                                 if (ListboxCollection.Count == 1)
                                 {
-                                    var Uri = new Uri(ServerUtility.ServiceUrl);
+                                    var serverUri = new Uri(ServerUtility.ServiceUrl);
                                     LANTEBEX.RibbonEditor.RibbonEditor editor = new LANTEBEX.RibbonEditor.RibbonEditor();
-                                    isTrigger = true;
+                                    isSolutionDeleteStarted = true;
                                     // The selected entity now has no location ticked and is the
                                     // only one with a button. Instead of importing an empty
                                     // ribbon, the existing solution is removed. The settings
                                     // record is then handled in service_DeleteCompleted.
-                                    editor.getExistingSolutionToDelete("MTCAC_ActivityCalendarSettings", removeRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDelete(service_DeleteCompleted), Uri);
+                                    editor.getExistingSolutionToDelete("MTCAC_ActivityCalendarSettings", updateRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDelete(service_DeleteCompleted), serverUri);
                                 }
                             }
 
@@ -1718,11 +1713,11 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
 
                     }
                 }
-                if (isTrigger == false)
+                if (isSolutionDeleteStarted == false)
                 {
-                    var Uri = new Uri(ServerUtility.ServiceUrl);
+                    var serverUri = new Uri(ServerUtility.ServiceUrl);
                     LANTEBEX.RibbonEditor.RibbonEditor editor = new LANTEBEX.RibbonEditor.RibbonEditor();
-                    editor.Import("MTCAC_ActivityCalendarSettings", removeRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDel(respReturntoRemove), Uri);
+                    editor.Import("MTCAC_ActivityCalendarSettings", updateRibbonCollections, new LANTEBEX.RibbonEditor.RequestCompletedDel(respReturntoRemove), serverUri);
                 }
                
                 ShowBusyIndicator = false;
@@ -1795,8 +1790,8 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
             string ManyToOneRelations=string.Empty;
                 foreach (var Rels in RelationsColl)
                 {
-                    var relsAttVisiable = Rels.AttributesColl.Where(r => r.Ischecked == true);
-                    foreach (var relAtt in relsAttVisiable)
+                    var checkedAttributes = Rels.AttributesColl.Where(r => r.Ischecked == true);
+                    foreach (var relAtt in checkedAttributes)
                     {
                         if (relAtt.IsOnetoMany == true)
                         {
@@ -1939,30 +1934,30 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
 
         public void ReqCompleted(System.ComponentModel.AsyncCompletedEventArgs e, object ObjectState)
         {
-            ObservableCollection<OneToManyRelationshipMetadata> oneToOneRelation = new ObservableCollection<OneToManyRelationshipMetadata>();
-            ObservableCollection<OneToManyRelationshipMetadata> oneToManyRelation = new ObservableCollection<OneToManyRelationshipMetadata>();
+            ObservableCollection<OneToManyRelationshipMetadata> manyToOneRelation;
+            ObservableCollection<OneToManyRelationshipMetadata> oneToManyRelation;
 
             RelationsColl = new ObservableCollection<Relationships>();
 
-            EntityMetadata Coll = (EntityMetadata)((ExecuteCompletedEventArgs)e).Result["EntityMetadata"];
+            EntityMetadata entityMetadata = (EntityMetadata)((ExecuteCompletedEventArgs)e).Result["EntityMetadata"];
       
             // The many-to-one relationships, where the selected entity holds the lookup, are
             // grouped by the referenced entity. The attribute stored is the lookup on the selected
             // entity, flagged IsOnetoMany false.
-            oneToOneRelation = Coll.ManyToOneRelationships;
-            oneToManyRelation = Coll.OneToManyRelationships;
-            if (oneToOneRelation != null && oneToOneRelation.Count > 0)
+            manyToOneRelation = entityMetadata.ManyToOneRelationships;
+            oneToManyRelation = entityMetadata.OneToManyRelationships;
+            if (manyToOneRelation != null && manyToOneRelation.Count > 0)
             {
-                for (int i = 0; i < oneToOneRelation.Count; i++)
+                for (int i = 0; i < manyToOneRelation.Count; i++)
                 {
                     // Request Condition
                     Relationships relationship;
                     var tempentity = new
                     {
-                        ReferenceEntity = oneToOneRelation[i].ReferencedEntity,
-                        ReferencingEntity = oneToOneRelation[i].ReferencingEntity,
-                        ReferencedAttribute = oneToOneRelation[i].ReferencedAttribute,
-                        ReferencingAttribute = oneToOneRelation[i].ReferencingAttribute
+                        ReferenceEntity = manyToOneRelation[i].ReferencedEntity,
+                        ReferencingEntity = manyToOneRelation[i].ReferencingEntity,
+                        ReferencedAttribute = manyToOneRelation[i].ReferencedAttribute,
+                        ReferencingAttribute = manyToOneRelation[i].ReferencingAttribute
                     };
 
                     // Only relationships where the selected entity is the referencing side are
@@ -2134,14 +2129,14 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                     {
                         string OneRelations = ActivityCalendarSettingsRecordColl[i].OnetoNRelation;
                         string ManyRelations = ActivityCalendarSettingsRecordColl[i].NtoOneRelation;
-                        string[] tempOtU;
-                        string[] tempUtOEach;
+                        string[] oneToManyEntries;
+                        string[] manyToOneEntries;
                         if (!(OneRelations == string.Empty) && !(OneRelations == null))
                         {
-                            tempOtU = OneRelations.Split(';');
-                            for (short l = 0; l < tempOtU.Length; l++)
+                            oneToManyEntries = OneRelations.Split(';');
+                            for (short l = 0; l < oneToManyEntries.Length; l++)
                             {
-                                string[] eachRel = tempOtU[l].Split(':');
+                                string[] eachRel = oneToManyEntries[l].Split(':');
                                 // An attribute is matched by entity name and attribute name only,
                                 // so a stored entry ticks the same-named attribute in either
                                 // direction.
@@ -2156,10 +2151,10 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                         }
                         if (!(ManyRelations == string.Empty) && !(ManyRelations == null))
                         {
-                            tempUtOEach = ManyRelations.Split(';');
-                            for (short k = 0; k < tempUtOEach.Length; k++)
+                            manyToOneEntries = ManyRelations.Split(';');
+                            for (short k = 0; k < manyToOneEntries.Length; k++)
                             {
-                                string[] eachNto1Rel = tempUtOEach[k].Split(':');
+                                string[] eachNto1Rel = manyToOneEntries[k].Split(':');
                                 Relationships rels = RelationsColl.SingleOrDefault(rs => rs.Entityname == eachNto1Rel[0]);
                                 if (rels != null)
                                 {
@@ -2198,7 +2193,7 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                 IsRelationAttVisible = false;
 
                 // Counts selections in the existing-entity list.
-                listboxexsitedCount++;
+                listboxExistingCount++;
                 bool found = false;
                 if (ActivityCalendarSettingsRecordColl != null && ActivityCalendarSettingsRecordColl.Count > 0)
                 {
@@ -2309,7 +2304,7 @@ public  BaseCommand AddCommand
 
 public BaseCommand MultySelectChk
 {
-    get { return new BaseCommand(Chk_CkeckedUnchecked,null);}
+    get { return new BaseCommand(Chk_CheckedUnchecked,null);}
 }
 public BaseCommand UpdateCommand
 {
