@@ -418,7 +418,6 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
         public ObservableCollection<ListBoxItemsModel> Temp;
 
         string[] CB_EntityName, CB_EntityLogicalName, EntityName, EntityLogicalName, LB_EntityName, LB_EntityLogicalName;
-        string[] R_EntityLogicalName_ARemoved, R_EntityName_ARemoved;
 
         string prevName = null;
         bool prevIsForm = false;
@@ -1618,7 +1617,6 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
                 bool isSolutionDeleteStarted = false;
                 for (short i = 0; i < ListboxCollection.Count; i++)
                 {
-                    bool chkForm = false;
                     foreach (EntityMetadata eachEntity in Entities)
                     {
                         if (ListboxCollection[i].Key == eachEntity.LogicalName.ToString())
@@ -2194,7 +2192,6 @@ namespace ActivityCalendarRibbonSolutions.ViewModel
 
                 // Counts selections in the existing-entity list.
                 listboxExistingCount++;
-                bool found = false;
                 if (ActivityCalendarSettingsRecordColl != null && ActivityCalendarSettingsRecordColl.Count > 0)
                 {
                     for (var a = 0; a < ActivityCalendarSettingsRecordColl.Count; a++)
